@@ -1,0 +1,46 @@
+using System.Windows;
+using System.Windows.Data;
+using Xceed.Wpf.Toolkit;
+
+namespace BorderlandsHexMultitool.Converter
+{
+    public class BooleanToHeadTextMultiConverter : IMultiValueConverter
+    {
+        public object Convert(object[] values, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            var elem = values[1] as FrameworkElement;
+
+            if (!(bool)values[0])
+            {
+                if (((string)parameter) == "MaxLevel")
+                {
+                    if ((int)BorderlandsMTLibrary.FileStreamHelper.CurrentVersionBL2 >= 4)
+                    {
+                        (elem as IntegerUpDown).Maximum = 90;
+                        return "Level (Max: 90)";
+                    }
+                    else
+                    {
+                        return "Level (Max: 92)";
+                    }
+                }
+
+                return "Backpack (Max: 255)";
+            }
+
+            if (((string)parameter) == "MaxLevel")
+            {
+                (elem as IntegerUpDown).Maximum = 255;
+                return "Level (Max: 255) - Unlocked!";
+            }
+
+            return "Backpack (Max: 100000) - Unlocked!";
+
+        }
+
+        public object[] ConvertBack(object value, System.Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new System.NotSupportedException();
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using BorderlandsMTLibrary;
+using System;
+using System.Globalization;
+using System.Windows.Controls;
+
+namespace BorderlandsHexMultitool.Converter
+{
+    public class BooleanToHeaderTextConverter : BaseValueConverter<BooleanToHeaderTextConverter>
+    {
+        public override object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            if (!(bool)value)
+            {
+                if (((string)parameter) == "MaxLevel")
+                {
+                    if ((int)FileStreamHelper.CurrentVersionBL2 >= 4)
+                    {
+                        return "Level (Max: 90)";
+                    }
+                    else
+                    {
+                        return "Level (Max: 92)";
+                    }
+                }
+
+                return "Backpack (Max: 255)";
+            }
+
+            if (((string)parameter) == "MaxLevel")
+            {
+                return "Level (Max: 255) - Unlocked!";
+            }
+
+            return "Backpack (Max: 100000) - Unlocked!";
+
+        }
+
+        public override object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+    }
+}
