@@ -1,0 +1,8 @@
+namespace BorderlandsMTLibrary.Games
+{
+    public enum GamesEnum
+    {
+        Bl2,
+        BlTps
+    }
+}
