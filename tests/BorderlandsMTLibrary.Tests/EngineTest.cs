@@ -42,6 +42,8 @@ namespace BorderlandsMTLibrary.Tests
 
         public void Dispose()
         {
+            FileStreamHelper.Bl2Path = null;
+            FileStreamHelper.BlTpsPath = null;
             FileStreamHelper.GetMemoryStream()?.Dispose();
             Environment.SetEnvironmentVariable("HOME", _oldHome);
             Directory.Delete(Home, true);

@@ -38,7 +38,7 @@ namespace BorderlandsMTLibrary.Tests
             exe.Place(GeneralScanPatterns.ItemSanityPattern, 0x75, 0x10);
             exe.Set(exe.Place(GeneralScanPatterns.BL3Ads) + 60, 0x01);
 
-            int backpack = exe.Place(GeneralScanPatterns.BackpackPattern, 39);
+            int backpack = exe.Place(GeneralScanPatterns.BackpackPattern, 0, 0, 39);
             exe.Set(backpack + 12, BitConverter.GetBytes(39));
             exe.Set(backpack + (bl2 ? 42 : 39), 24);
             exe.Set(backpack + (bl2 ? 46 : 43), 24);

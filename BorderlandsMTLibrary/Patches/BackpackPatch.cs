@@ -1,0 +1,29 @@
+using BorderlandsMTLibrary.Games;
+using System;
+
+namespace BorderlandsMTLibrary.Patches
+{
+    /// <summary>
+    /// Writes the backpack and vault values relative to the BackpackPattern match.
+    /// </summary>
+    public static class BackpackPatch
+    {
+        /// <summary>The trigger byte at +8 and the space (int32) at +12.</summary>
+        public static void ApplyBackpackPatch(int address, int space, int trigger)
+        {
+            FileStreamHelper.WriteBytes(address + 8, new[] { (byte)trigger });
+            FileStreamHelper.WriteBytes(address + 12, BitConverter.GetBytes(space));
+        }
+
+        /// <summary>
+        /// The trigger and space bytes at +42 and +46 in Borderlands 2, +39 and +43 in the
+        /// Pre-Sequel.
+        /// </summary>
+        public static void ApplyVaultPatch(int address, int space, int trigger)
+        {
+            bool bl2 = FileStreamHelper.SelectedGame == GamesEnum.Bl2;
+            FileStreamHelper.WriteBytes(address + (bl2 ? 42 : 39), new[] { (byte)trigger });
+            FileStreamHelper.WriteBytes(address + (bl2 ? 46 : 43), new[] { (byte)space });
+        }
+    }
+}
