@@ -520,9 +520,10 @@ namespace BorderlandsHexMultitool.ViewModels
             bw.RunWorkerAsync();
         }
 
-        private void Bl2ViewModel_Deactivated(object sender, DeactivationEventArgs e)
+        private Task Bl2ViewModel_Deactivated(object sender, DeactivationEventArgs e)
         {
             bw.Dispose();
+            return Task.CompletedTask;
         }
 
         private void FileStreamHelper_OnSelectedGameChanged(object source, BorderlandsMTLibrary.GameInfoChangedEventArgs e)

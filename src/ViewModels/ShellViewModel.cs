@@ -247,18 +247,18 @@ namespace BorderlandsHexMultitool.ViewModels
             {
                 if (bl2ViewModel != null)
                 {
-                    DeactivateItem(bl2ViewModel, true);
+                    DeactivateItemAsync(bl2ViewModel, true);
                 }
                 if (tpsViewModel != null)
                 {
-                    DeactivateItem(tpsViewModel, true);
+                    DeactivateItemAsync(tpsViewModel, true);
                 }
                 bl2ViewModel = null;
                 tpsViewModel = null;
                 FileStreamHelper.GetMemoryStream()?.Dispose();
                 
                 bl2ViewModel = new Bl2ViewModel(this);
-                ActivateItem(bl2ViewModel);
+                ActivateItemAsync(bl2ViewModel);
             }
             catch (IOException)
             {
@@ -274,18 +274,18 @@ namespace BorderlandsHexMultitool.ViewModels
             {
                 if (bl2ViewModel != null)
                 {
-                    DeactivateItem(bl2ViewModel, true);
+                    DeactivateItemAsync(bl2ViewModel, true);
                 }
                 if (tpsViewModel != null)
                 {
-                    DeactivateItem(tpsViewModel, true);
+                    DeactivateItemAsync(tpsViewModel, true);
                 }
                 bl2ViewModel = null;
                 tpsViewModel = null;
                 FileStreamHelper.GetMemoryStream()?.Dispose();
                 
                 tpsViewModel = new BlTpsViewModel(this);
-                ActivateItem(tpsViewModel);
+                ActivateItemAsync(tpsViewModel);
             }
             catch (IOException)
             {
@@ -302,15 +302,15 @@ namespace BorderlandsHexMultitool.ViewModels
             {
                 if (bl2ViewModel != null)
                 {
-                    DeactivateItem(bl2ViewModel, true);
+                    DeactivateItemAsync(bl2ViewModel, true);
                 }
                 if (tpsViewModel != null)
                 {
-                    DeactivateItem(tpsViewModel, true);
+                    DeactivateItemAsync(tpsViewModel, true);
                 }
                 if (bl3ViewModel != null)
                 {
-                    DeactivateItem(bl3ViewModel, true);
+                    DeactivateItemAsync(bl3ViewModel, true);
                 }
                 bl2ViewModel = null;
                 tpsViewModel = null;
@@ -318,7 +318,7 @@ namespace BorderlandsHexMultitool.ViewModels
                 FileStreamHelper.GetMemoryStream()?.Dispose();
 
                 bl3ViewModel = new Bl3ViewModel(this);
-                ActivateItem(bl3ViewModel);
+                ActivateItemAsync(bl3ViewModel);
             }
             catch (IOException)
             {

@@ -1,0 +1,12 @@
+using System.Windows;
+
+namespace BorderlandsHexMultitool.Views
+{
+    public partial class LoadingDialog : Window
+    {
+        public LoadingDialog()
+        {
+            InitializeComponent();
+        }
+    }
+}
