@@ -264,6 +264,7 @@ namespace BorderlandsHexMultitool.ViewModels
                 NotifyOfPropertyChange(() => UIMaxLevel);
                 NotifyOfPropertyChange(() => IsMaxLvLUnlocked);
                 NotifyOfPropertyChange(() => CanApplyPatches);
+                Properties.Settings.Default.UnlockedMaxLevel = value;
                 Properties.Settings.Default.Save();
             }
         }
@@ -289,6 +290,7 @@ namespace BorderlandsHexMultitool.ViewModels
                 NotifyOfPropertyChange(() => UIMaxBackpack);
                 NotifyOfPropertyChange(() => IsMaxBackpackUnlocked);
                 NotifyOfPropertyChange(() => CanApplyPatches);
+                Properties.Settings.Default.UnlockedMaxBackpack = value;
                 Properties.Settings.Default.Save();
             }
         }
@@ -494,6 +496,7 @@ namespace BorderlandsHexMultitool.ViewModels
             set
             {
                 _cbfastModeDisableMovies = value;
+                ToggleStartupMovies();
                 NotifyOfPropertyChange(() => CbFastModeDisableMovies);
             }
         }
@@ -578,8 +581,7 @@ namespace BorderlandsHexMultitool.ViewModels
 
         /// <summary>
         /// No step awaits anything, so this runs synchronously on the worker thread. The progress
-        /// values run from 1 to 12, with two reports at 10 and 11 between the item sanity read and
-        /// the custom patch values.
+        /// values run from 1 to 12, with 10 and 11 after the autoexec and startup movie reads.
         /// </summary>
         private async Task GetPatchStatus(IProgress<int> progress)
         {
@@ -603,7 +605,9 @@ namespace BorderlandsHexMultitool.ViewModels
             progress.Report(i++);
             GetItemSanityStatus();
             progress.Report(i++);
+            CheckAutoexecInstall();
             progress.Report(i++);
+            CheckStartupMovies();
             progress.Report(i++);
             GetCustomPatchValues();
             progress.Report(i++);
@@ -614,10 +618,9 @@ namespace BorderlandsHexMultitool.ViewModels
         {
             FileStreamHelper.SelectedGame = BorderlandsMTLibrary.Games.GamesEnum.Bl2;
             GetPatchStatus(progress).Wait();
-            // This runs after GetPatchStatus, so the locally stored backups replace any set that
-            // GetOnlineBackup fetched a moment earlier.
-            patchBackups = new PatchBackups(FileStreamHelper.BL2Version.ToString());
-            patchBackups = patchBackups.GetBackups(BorderlandsMTLibrary.Games.GamesEnum.Bl2);
+            // The locally stored backups are loaded only when GetOnlineBackup fetched none.
+            patchBackups = patchBackups ?? new PatchBackups(FileStreamHelper.BL2Version.ToString())
+                .GetBackups(BorderlandsMTLibrary.Games.GamesEnum.Bl2);
             // The handler removes itself. UndoAll adds it back before each restart, so there is
             // exactly one DoWork handler per run.
             bw.DoWork -= Bw_DoWork;
@@ -781,9 +784,9 @@ namespace BorderlandsHexMultitool.ViewModels
                 LevelPatch.GetLevelInfo();
                 MaxLevel = PlayerLevel.MaxLevel;
                 StartupMaxLevel = MaxLevel;
-                // This counts as unlocked above 92 on any version, or above 90 on versions past 4.
-                // For example, level 91 counts on version 5 but not on version 4.
-                if (MaxLevel > 92 || ((int)FileStreamHelper.CurrentVersionBL2 > 4 && MaxLevel > 90))
+                // This counts as unlocked above 92 on any version, or above 90 from version 4 on,
+                // where the locked cap is 90.
+                if (MaxLevel > 92 || ((int)FileStreamHelper.CurrentVersionBL2 >= 4 && MaxLevel > 90))
                 {
                     // The same order applies as for the backpack: UIMaxLevel only takes 255 once
                     // IsMaxLvLUnlocked is true. When the saved setting is already true, that value
@@ -993,14 +996,12 @@ namespace BorderlandsHexMultitool.ViewModels
                 ConKey = new BindableCollection<ConsoleKeyModel>();
                 ConKey.AddRange(ConsoleKeyModel.GetAllPossibleKeys());
                 var readConsoleKey = MiscPatches.GetConsoleKey();
-                // A key that is not in the list makes FirstOrDefault return null, IndexOf return
-                // -1 and the indexer throw. The catch rethrows, so GetPatchStatus stops here and
-                // the array-limit, sanity, custom-patch and backup reads that follow are skipped.
+                // A key that is not in the list (one the custom-key box wrote, say) falls back to
+                // the first entry as well.
                 if (readConsoleKey == "Undefine")
                     SelectedKey = ConKey[0];
                 else
-                    SelectedKey = ConKey[ConKey.IndexOf(
-                        ConKey.Where(x => x.ConsoleKey == readConsoleKey).FirstOrDefault())];
+                    SelectedKey = ConKey.Where(x => x.ConsoleKey == readConsoleKey).FirstOrDefault() ?? ConKey[0];
                 StartupConsoleKey = readConsoleKey;
             }
             catch (Exception)

@@ -220,6 +220,7 @@ namespace BorderlandsHexMultitool.ViewModels
                 NotifyOfPropertyChange(() => IsMaxLvLUnlocked);
                 NotifyOfPropertyChange(() => CanApplyPatches);
 
+                Settings.Default.UnlockedMaxLevelTPS = value;
                 Settings.Default.Save();
             }
         }
@@ -266,6 +267,7 @@ namespace BorderlandsHexMultitool.ViewModels
                 NotifyOfPropertyChange(() => IsMaxBackpackUnlocked);
                 NotifyOfPropertyChange(() => CanApplyPatches);
 
+                Settings.Default.UnlockedMaxBackpackTPS = value;
                 Settings.Default.Save();
             }
         }
@@ -384,6 +386,7 @@ namespace BorderlandsHexMultitool.ViewModels
             set
             {
                 _cbfastModeDisableMovies = value;
+                ToggleStartupMovies();
                 NotifyOfPropertyChange(() => CbFastModeDisableMovies);
             }
         }
@@ -485,7 +488,7 @@ namespace BorderlandsHexMultitool.ViewModels
         {
             FileStreamHelper.SelectedGame = Games.GamesEnum.BlTps;
 
-            // The ten reads report 1 through 10 in order and the final report sends 11.
+            // The eleven reads report 1 through 11 in order.
             // GetConsoleKey has to run before anything that reads SelectedKey. Custom patches come
             // last because they build view elements.
             var count = 1;
@@ -519,6 +522,7 @@ namespace BorderlandsHexMultitool.ViewModels
             GetCustomPatchValues();
             progress.Report(count++);
 
+            CheckStartupMovies();
             progress.Report(count++);
         }
 
@@ -1003,16 +1007,14 @@ namespace BorderlandsHexMultitool.ViewModels
                 string readConsoleKey = MiscPatches.GetConsoleKey();
 
                 // "Undefine" means no key is bound, so the first entry is chosen. A key that is
-                // missing from the list gives IndexOf(null) = -1, the indexer throws, and the
-                // catch rethrows it. The worker then reports it in
-                // RunWorkerCompletedEventArgs.Error.
+                // missing from the list (one the custom-key box wrote, say) falls back to it too.
                 if (readConsoleKey == "Undefine")
                 {
                     SelectedKey = ConKey[0];
                 }
                 else
                 {
-                    SelectedKey = ConKey[ConKey.IndexOf(ConKey.Where(x => x.ConsoleKey == readConsoleKey).FirstOrDefault())];
+                    SelectedKey = ConKey.Where(x => x.ConsoleKey == readConsoleKey).FirstOrDefault() ?? ConKey[0];
                 }
 
                 StartupConsoleKey = readConsoleKey;
