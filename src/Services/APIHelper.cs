@@ -12,7 +12,7 @@ namespace BorderlandsHexMultitool.Services
         {
             try
             {
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://203.0.113.10:1337/api/v1/multitool" + endpoint);
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Properties.Settings.Default.ApiUrl + endpoint);
                 request.AllowAutoRedirect = false;
                 using (HttpWebResponse httpWebResponse = (HttpWebResponse)request.GetResponse())
                 {
@@ -36,7 +36,7 @@ namespace BorderlandsHexMultitool.Services
         {
             try
             {
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://203.0.113.10:1337/api/v1/multitool" + endpoint);
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Properties.Settings.Default.ApiUrl + endpoint);
                 request.AllowAutoRedirect = false;
                 using (HttpWebResponse httpWebResponse = (HttpWebResponse)request.GetResponse())
                 {
@@ -70,7 +70,7 @@ namespace BorderlandsHexMultitool.Services
         {
             try
             {
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://203.0.113.10:1337/api/v1/multitool" + endpoint);
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Properties.Settings.Default.ApiUrl + endpoint);
                 request.AllowAutoRedirect = false;
                 using (HttpWebResponse httpWebResponse = (HttpWebResponse)request.GetResponse())
                 {
