@@ -57,6 +57,8 @@ namespace BorderlandsMTLibrary
             }
         }
 
+        internal static bool IsBl2Selected => SelectedGame == GamesEnum.Bl2;
+
         public static Version BL2Version => ReadVersion(GamesEnum.Bl2);
         public static Version BLTPSVersion => ReadVersion(GamesEnum.BlTps);
         public static Bl2Versions CurrentVersionBL2 => (Bl2Versions)MapVersion(BL2Version, Bl2Releases);

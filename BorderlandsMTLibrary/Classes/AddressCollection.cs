@@ -1,4 +1,3 @@
-using BorderlandsMTLibrary.Games;
 using BorderlandsMTLibrary.Helpers;
 
 namespace BorderlandsMTLibrary.Classes
@@ -22,7 +21,7 @@ namespace BorderlandsMTLibrary.Classes
             {
                 if (_setAddress == null)
                 {
-                    _setAddress = IsBl2
+                    _setAddress = FileStreamHelper.IsBl2Selected
                         ? PatternScanHelper.Find(Bl2ScanPatterns.SetCommandPattern, 4)
                         : PatternScanHelper.Find(TpsScanPatterns.SetCommandPattern, 4);
                 }
@@ -36,7 +35,7 @@ namespace BorderlandsMTLibrary.Classes
             {
                 if (_sayAddress == null)
                 {
-                    _sayAddress = IsBl2
+                    _sayAddress = FileStreamHelper.IsBl2Selected
                         ? PatternScanHelper.Find(Bl2ScanPatterns.SayCommandPattern, 10)
                         : PatternScanHelper.Find(TpsScanPatterns.SayCommandPattern, 16);
                 }
@@ -54,7 +53,7 @@ namespace BorderlandsMTLibrary.Classes
             {
                 if (_currencyAddress == null)
                 {
-                    if (IsBl2)
+                    if (FileStreamHelper.IsBl2Selected)
                     {
                         _currencyAddress = PatternScanHelper.Find(Bl2ScanPatterns.CurrencyPattern, 8);
                     }
@@ -70,7 +69,5 @@ namespace BorderlandsMTLibrary.Classes
                 return _currencyAddress.Value;
             }
         }
-
-        private static bool IsBl2 => FileStreamHelper.SelectedGame == GamesEnum.Bl2;
     }
 }

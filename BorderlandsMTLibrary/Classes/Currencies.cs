@@ -1,4 +1,3 @@
-using BorderlandsMTLibrary.Games;
 using BorderlandsMTLibrary.Helpers;
 using System;
 
@@ -26,7 +25,7 @@ namespace BorderlandsMTLibrary.Classes
 
         public int GetCurrency(Targets target)
         {
-            int index = Array.IndexOf(FileStreamHelper.SelectedGame == GamesEnum.Bl2 ? Bl2Block : TpsBlock, target);
+            int index = Array.IndexOf(FileStreamHelper.IsBl2Selected ? Bl2Block : TpsBlock, target);
             if (index < 0)
             {
                 throw new ArgumentException($"{target} is not a currency of {FileStreamHelper.SelectedGame}.", nameof(target));

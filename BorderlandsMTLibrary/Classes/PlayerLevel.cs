@@ -1,4 +1,3 @@
-using BorderlandsMTLibrary.Games;
 using BorderlandsMTLibrary.Patches;
 using System.Linq;
 
@@ -25,7 +24,7 @@ namespace BorderlandsMTLibrary.Classes
         /// </summary>
         public static void RemoveLevelPatch(int levelCheck1, int levelCheck2, int enemyScaling, Patch backup)
         {
-            byte defaultCap = FileStreamHelper.SelectedGame == GamesEnum.Bl2 ? Bl2DefaultCap : TpsDefaultCap;
+            byte defaultCap = FileStreamHelper.IsBl2Selected ? Bl2DefaultCap : TpsDefaultCap;
             Write(new[] { levelCheck1, levelCheck2, enemyScaling }, backup?.OriginalBytes ?? Enumerable.Repeat(defaultCap, 3).ToArray());
         }
 

@@ -1,5 +1,3 @@
-using BorderlandsMTLibrary.Games;
-
 namespace BorderlandsMTLibrary.Patches
 {
     /// <summary>
@@ -24,16 +22,14 @@ namespace BorderlandsMTLibrary.Patches
         {
             // The jump over the message becomes one that is always taken: jno near in
             // Borderlands 2, jmp short in the Pre-Sequel.
-            Write(LimitRemoved, IsBl2 ? (byte)0x81 : (byte)0xEB);
+            Write(LimitRemoved, FileStreamHelper.IsBl2Selected ? (byte)0x81 : (byte)0xEB);
         }
 
         public static void RestoreArrayLimit()
         {
             // jl near in Borderlands 2, jl short in the Pre-Sequel.
-            Write(LimitOriginal, IsBl2 ? (byte)0x8C : (byte)0x7C);
+            Write(LimitOriginal, FileStreamHelper.IsBl2Selected ? (byte)0x8C : (byte)0x7C);
         }
-
-        private static bool IsBl2 => FileStreamHelper.SelectedGame == GamesEnum.Bl2;
 
         private static void Write(byte status, byte message)
         {

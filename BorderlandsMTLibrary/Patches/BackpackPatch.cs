@@ -1,4 +1,3 @@
-using BorderlandsMTLibrary.Games;
 using System;
 
 namespace BorderlandsMTLibrary.Patches
@@ -21,7 +20,7 @@ namespace BorderlandsMTLibrary.Patches
         /// </summary>
         public static void ApplyVaultPatch(int address, int space, int trigger)
         {
-            bool bl2 = FileStreamHelper.SelectedGame == GamesEnum.Bl2;
+            bool bl2 = FileStreamHelper.IsBl2Selected;
             FileStreamHelper.WriteBytes(address + (bl2 ? 42 : 39), new[] { (byte)trigger });
             FileStreamHelper.WriteBytes(address + (bl2 ? 46 : 43), new[] { (byte)space });
         }

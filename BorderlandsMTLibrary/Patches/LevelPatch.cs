@@ -1,5 +1,4 @@
 using BorderlandsMTLibrary.Classes;
-using BorderlandsMTLibrary.Games;
 using BorderlandsMTLibrary.Helpers;
 
 namespace BorderlandsMTLibrary.Patches
@@ -21,7 +20,7 @@ namespace BorderlandsMTLibrary.Patches
         /// <summary>Level check 1, level check 2 and enemy scaling of the selected game.</summary>
         internal static int[] FindLevelAddresses()
         {
-            if (FileStreamHelper.SelectedGame == GamesEnum.Bl2)
+            if (FileStreamHelper.IsBl2Selected)
             {
                 if ((int)FileStreamHelper.CurrentVersionBL2 < 2)
                 {

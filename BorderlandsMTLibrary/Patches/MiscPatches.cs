@@ -1,4 +1,3 @@
-using BorderlandsMTLibrary.Games;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -99,7 +98,7 @@ namespace BorderlandsMTLibrary.Patches
 
         private static string GetWillowInputPath()
         {
-            string game = FileStreamHelper.SelectedGame == GamesEnum.Bl2 ? "Borderlands 2" : "Borderlands The Pre-Sequel";
+            string game = FileStreamHelper.IsBl2Selected ? "Borderlands 2" : "Borderlands The Pre-Sequel";
             return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments),
                 "My Games", game, "WillowGame", "Config", "WillowInput.ini");
         }
