@@ -31,9 +31,15 @@ namespace BorderlandsMTLibrary
             }
         }
 
-        /// <summary>Loads Value from the byte at Address.</summary>
+        /// <summary>
+        /// Loads Value from the byte at Address; with Address 0, a missing signature, Value stays.
+        /// </summary>
         public void ReadCustomPatch()
         {
+            if (Address == 0)
+            {
+                return;
+            }
             _value = FileStreamHelper.ReadBytes(Address, 1)[0];
         }
     }

@@ -32,29 +32,34 @@ namespace BorderlandsMTLibrary
         };
 
         private static GamesEnum _selectedGame;
+        private static string _bl2Path;
+        private static string _blTpsPath;
         private static MemoryStream _memoryStream;
 
+        /// <summary>
+        /// Raised when the selected game or an executable path changes; the loaded copy is
+        /// dropped by then, and the view models replace the addresses they found.
+        /// </summary>
         public static event EventHandler<GameInfoChangedEventArgs> OnSelectedGameChanged;
 
-        public static string Bl2Path { get; set; }
-        public static string BlTpsPath { get; set; }
+        public static string Bl2Path
+        {
+            get => _bl2Path;
+            set => ChangeGameInfo(ref _bl2Path, value);
+        }
+
+        public static string BlTpsPath
+        {
+            get => _blTpsPath;
+            set => ChangeGameInfo(ref _blTpsPath, value);
+        }
+
         public static string Bl3Path { get; set; }
 
         public static GamesEnum SelectedGame
         {
             get => _selectedGame;
-            set
-            {
-                if (value == _selectedGame)
-                {
-                    return;
-                }
-
-                _selectedGame = value;
-                _memoryStream?.Dispose();
-                _memoryStream = null;
-                OnSelectedGameChanged?.Invoke(null, new GameInfoChangedEventArgs());
-            }
+            set => ChangeGameInfo(ref _selectedGame, value);
         }
 
         internal static bool IsBl2Selected => SelectedGame == GamesEnum.Bl2;
@@ -103,18 +108,49 @@ namespace BorderlandsMTLibrary
             }
         }
 
-        internal static byte[] ReadBytes(int address, int count)
+        /// <summary>
+        /// Reads at offset from the address a pattern was found at; 0, Find's answer for a
+        /// missing signature, is refused.
+        /// </summary>
+        internal static byte[] ReadBytes(int address, int count, int offset = 0)
         {
-            return GetMemoryStream().ReadBytesAt(address, count);
+            RefuseMissingSignature(address);
+            return GetMemoryStream().ReadBytesAt(address + offset, count);
         }
 
-        internal static void WriteBytes(int address, byte[] bytes)
+        /// <summary>
+        /// Writes at offset from the address a pattern was found at; 0, Find's answer for a
+        /// missing signature, is refused before anything is written.
+        /// </summary>
+        internal static void WriteBytes(int address, byte[] bytes, int offset = 0)
         {
+            RefuseMissingSignature(address);
             using (FileStream file = new FileStream(GetPath(SelectedGame), FileMode.Open, FileAccess.Write, FileShare.Read))
             {
-                file.WriteBytesAt(address, bytes);
+                file.WriteBytesAt(address + offset, bytes);
             }
-            GetMemoryStream().WriteBytesAt(address, bytes);
+            GetMemoryStream().WriteBytesAt(address + offset, bytes);
+        }
+
+        private static void RefuseMissingSignature(int address)
+        {
+            if (address == 0)
+            {
+                throw new ArgumentOutOfRangeException(nameof(address), "The patch's signature was not found in the executable.");
+            }
+        }
+
+        private static void ChangeGameInfo<T>(ref T field, T value)
+        {
+            if (Equals(field, value))
+            {
+                return;
+            }
+
+            field = value;
+            _memoryStream?.Dispose();
+            _memoryStream = null;
+            OnSelectedGameChanged?.Invoke(null, new GameInfoChangedEventArgs());
         }
 
         private static string GetPath(GamesEnum game)

@@ -32,7 +32,7 @@ namespace BorderlandsMTLibrary.Classes
             }
 
             LastAddress = PatternScanHelper.addressCollection.CurrencyAddress;
-            return BitConverter.ToInt32(FileStreamHelper.ReadBytes(LastAddress + 4 * index, 4), 0);
+            return BitConverter.ToInt32(FileStreamHelper.ReadBytes(LastAddress, 4, 4 * index), 0);
         }
     }
 }

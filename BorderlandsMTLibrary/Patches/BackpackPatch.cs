@@ -10,8 +10,8 @@ namespace BorderlandsMTLibrary.Patches
         /// <summary>The trigger byte at +8 and the space (int32) at +12.</summary>
         public static void ApplyBackpackPatch(int address, int space, int trigger)
         {
-            FileStreamHelper.WriteBytes(address + 8, new[] { (byte)trigger });
-            FileStreamHelper.WriteBytes(address + 12, BitConverter.GetBytes(space));
+            FileStreamHelper.WriteBytes(address, new[] { (byte)trigger }, 8);
+            FileStreamHelper.WriteBytes(address, BitConverter.GetBytes(space), 12);
         }
 
         /// <summary>
@@ -21,8 +21,8 @@ namespace BorderlandsMTLibrary.Patches
         public static void ApplyVaultPatch(int address, int space, int trigger)
         {
             bool bl2 = FileStreamHelper.IsBl2Selected;
-            FileStreamHelper.WriteBytes(address + (bl2 ? 42 : 39), new[] { (byte)trigger });
-            FileStreamHelper.WriteBytes(address + (bl2 ? 46 : 43), new[] { (byte)space });
+            FileStreamHelper.WriteBytes(address, new[] { (byte)trigger }, bl2 ? 42 : 39);
+            FileStreamHelper.WriteBytes(address, new[] { (byte)space }, bl2 ? 46 : 43);
         }
     }
 }

@@ -10,14 +10,15 @@ using System.Windows.Data;
 namespace BorderlandsHexMultitool.Views
 {
     /// <summary>
-    /// Builds the controls of a game's custom patches; called on the UI thread.
+    /// Builds the controls of a game's custom patches whose signature was found; called on the
+    /// UI thread.
     /// </summary>
     internal static class CustomPatchElements
     {
         public static void Create(Panel panel, string game)
         {
             panel.Children.Clear();
-            foreach (CustomPatchItem item in CustomPatchHelper.PatchItems.Where(x => x.Game == game && x.UiElement == CustomPatchUiElement.CheckBox))
+            foreach (CustomPatchItem item in CustomPatchHelper.PatchItems.Where(x => x.Game == game && x.Address != 0 && x.UiElement == CustomPatchUiElement.CheckBox))
             {
                 var checkBox = new CheckBox { Content = item.ValueName, ToolTip = item.ToolTipText, Margin = new System.Windows.Thickness(4) };
                 checkBox.SetBinding(ToggleButton.IsCheckedProperty, new Binding(nameof(CustomPatchItem.Value))

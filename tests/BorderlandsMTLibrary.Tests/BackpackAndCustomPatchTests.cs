@@ -62,5 +62,26 @@ namespace BorderlandsMTLibrary.Tests
             Assert.Equal(0x19, item.Value);
             CustomPatchHelper.PatchItems.Remove(item);
         }
+
+        [Fact]
+        public void MissingSignatureIsNeitherReadNorWritten()
+        {
+            string path = Open(GamesEnum.Bl2, new Version(1, 8, 4));
+            byte[] data = new byte[0x100];
+            data[0] = 0x4D;
+            data[1] = 0x5A;
+            File.WriteAllBytes(path, data);
+            FileStreamHelper.GetMemoryStream().Dispose();
+
+            Assert.Throws<ArgumentOutOfRangeException>(() => Backpack.GetBackpackInfo(PatternScanHelper.Find(GeneralScanPatterns.BackpackPattern, 12), 4));
+            Assert.Throws<ArgumentOutOfRangeException>(() => BackpackPatch.ApplyBackpackPatch(PatternScanHelper.Find(GeneralScanPatterns.BackpackPattern, 0), 39, 39));
+            Assert.Throws<ArgumentOutOfRangeException>(() => BackpackPatch.ApplyVaultPatch(PatternScanHelper.Find(GeneralScanPatterns.BackpackPattern, 0), 24, 24));
+            Assert.Equal(data, File.ReadAllBytes(path));
+            Assert.Equal(data, FileStreamHelper.GetMemoryStream().ToArray());
+
+            var item = new CustomPatchItem { Address = PatternScanHelper.Find(GeneralScanPatterns.BL3Ads, 60, false) };
+            item.ReadCustomPatch();
+            Assert.Equal(0, item.Value);
+        }
     }
 }

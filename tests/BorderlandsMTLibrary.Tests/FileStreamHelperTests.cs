@@ -1,3 +1,4 @@
+using BorderlandsMTLibrary.Classes;
 using BorderlandsMTLibrary.Games;
 using BorderlandsMTLibrary.Helpers;
 using System;
@@ -6,6 +7,8 @@ using Xunit;
 
 namespace BorderlandsMTLibrary.Tests
 {
+    using TpsScanPatterns = BorderlandsMTLibrary.TpsScanPatterns.TpsScanPatterns;
+
     public class FileStreamHelperTests : EngineTest
     {
         [Theory]
@@ -40,8 +43,39 @@ namespace BorderlandsMTLibrary.Tests
             Assert.Equal(new byte[] { 1, 2, 3 }, FileStreamHelper.GetMemoryStream().ToArray());
 
             FileStreamHelper.Bl2Path = null;
-            FileStreamHelper.GetMemoryStream().Dispose();
             Assert.Null(FileStreamHelper.GetMemoryStream());
+        }
+
+        [Fact]
+        public void PathChangeRaisesTheEventAndTheOtherExecutableGetsItsOwnAddresses()
+        {
+            Open(GamesEnum.BlTps, new Version(1, 0, 5));
+            var currencies = new Currencies();
+            currencies.GetCurrency(Currencies.Targets.Cash);
+            string other = Path.Combine(Home, "other");
+            Directory.CreateDirectory(other);
+            string tps = TestExecutable.Write(other, GamesEnum.BlTps, new Version(1, 0, 7));
+            int raised = 0;
+            // As the view models' handlers do.
+            EventHandler<GameInfoChangedEventArgs> handler = (source, e) =>
+            {
+                raised++;
+                PatternScanHelper.addressCollection = new AddressCollection();
+            };
+            FileStreamHelper.OnSelectedGameChanged += handler;
+            try
+            {
+                FileStreamHelper.BlTpsPath = tps;
+                FileStreamHelper.BlTpsPath = tps;
+            }
+            finally
+            {
+                FileStreamHelper.OnSelectedGameChanged -= handler;
+            }
+
+            Assert.Equal(1, raised);
+            Assert.Equal(TestExecutable.TpsCurrencies[1], currencies.GetCurrency(Currencies.Targets.Moonstone));
+            Assert.Equal(PatternScanHelper.Find(TpsScanPatterns.CurrencyPatternWildcardUHD, 0), currencies.LastAddress);
         }
 
         [Fact]
