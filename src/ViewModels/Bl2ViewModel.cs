@@ -47,10 +47,11 @@ namespace BorderlandsHexMultitool.ViewModels
         private bool _cbWeaponSanityStatus;
         private bool _cbItemSanityStatus;
         /// <summary>
-        /// Default caps until the unlock flags or the file read raise them.
+        /// The caps start from the saved unlock flags (255 and 100000 when unlocked, else 92 and
+        /// 255) until the file read raises them.
         /// </summary>
-        private int _uiMaxLevel = 92;
-        private int _uiMaxBackpack = 255;
+        private int _uiMaxLevel = Properties.Settings.Default.UnlockedMaxLevel ? 255 : 92;
+        private int _uiMaxBackpack = Properties.Settings.Default.UnlockedMaxBackpack ? 100000 : 255;
         private string _autoexecButtonText;
         private bool _cbAutoexecFastMode;
         private string _tbAutoexecOnline;
@@ -754,8 +755,9 @@ namespace BorderlandsHexMultitool.ViewModels
 
         private void GetCustomPatchValues()
         {
-            // Inserted at index 0 so this entry comes first in the list. Only entries marked BL2
-            // are read and turned into view elements.
+            // The earlier scan's entry is replaced, inserted at index 0 so this entry comes first
+            // in the list. Only entries marked BL2 are read and turned into view elements.
+            CustomPatchHelper.PatchItems.RemoveAll(x => x.Game == "BL2" && x.PatchName == "Disable BL3 Ads");
             CustomPatchHelper.PatchItems.Insert(0, new CustomPatchItem()
             {
                 Address = PatternScanHelper.Find(GeneralScanPatterns.BL3Ads, 60, false),
@@ -1096,6 +1098,7 @@ namespace BorderlandsHexMultitool.ViewModels
                            || StartupWeaponSanityPatch != CbWeaponSanityStatus
                            || StartupItemSanityPatch != CbItemSanityStatus
                            || (!IsCustomChecked && StartupConsoleKey != SelectedKey.ConsoleKey)
+                           || (IsCustomChecked && StartupConsoleKey != CustomConsoleKey)
                            || (StartupCash != MaxCash || StartupEridium != MaxEridium ||
                                StartupSeraph != MaxSeraph ||
                                StartupTorgue != MaxTorgue || StartupMaxLevel != MaxLevel

@@ -50,13 +50,13 @@ namespace BorderlandsHexMultitool.ViewModels
 
         private bool _showDefaultKeys = true;
         /// <summary>
-        /// The unlock flags start from the saved user settings and the UI caps start at their
-        /// locked values.
+        /// The unlock flags and the UI caps start from the saved user settings: 255 and 100000
+        /// when unlocked, else 92 and 255.
         /// </summary>
         private bool _isMaxLvLUnlocked = Properties.Settings.Default.UnlockedMaxLevelTPS;
-        private int _uiMaxLevel = 92;
+        private int _uiMaxLevel = Properties.Settings.Default.UnlockedMaxLevelTPS ? 255 : 92;
         private bool _isMaxBackpackUnlocked = Properties.Settings.Default.UnlockedMaxBackpackTPS;
-        private int _uiMaxBackpack = 255;
+        private int _uiMaxBackpack = Properties.Settings.Default.UnlockedMaxBackpackTPS ? 100000 : 255;
         private ShellViewModel _shellViewModel;
         //Autoexec
         private string _autoexecButtonText;
@@ -337,6 +337,7 @@ namespace BorderlandsHexMultitool.ViewModels
                         || StartupWeaponSanityPatch != CbWeaponSanityStatus//Checks the Checkbox
                         || StartupItemSanityPatch != CbItemSanityStatus //Checks the Checkbox
                         || (!IsCustomChecked && StartupConsoleKey != SelectedKey.ConsoleKey) //Default Keybinding
+                        || (IsCustomChecked && StartupConsoleKey != CustomConsoleKey) //Custom Keybinding
                         || StartupCash != MaxCash //Numericfield
                         || StartupMoonstone != MaxMoonstone //Numericfield
                         || StartupMaxLevel != MaxLevel //Numericfield
@@ -560,7 +561,7 @@ namespace BorderlandsHexMultitool.ViewModels
                 if (line.StartsWith("StartupMovies=", StringComparison.InvariantCultureIgnoreCase))
                     if (line.EndsWith(";2K_logo", StringComparison.InvariantCultureIgnoreCase)
                         || line.EndsWith(";Gearbox_logo", StringComparison.InvariantCultureIgnoreCase)
-                        || line.EndsWith(";StartupMovies=2K_Australia_Logo", StringComparison.InvariantCultureIgnoreCase)
+                        || line.EndsWith(";2K_Australia_Logo", StringComparison.InvariantCultureIgnoreCase)
                         || line.EndsWith(";NVidia", StringComparison.InvariantCultureIgnoreCase)
                         || line.EndsWith(";Loading", StringComparison.InvariantCultureIgnoreCase))
                     {
@@ -613,8 +614,9 @@ namespace BorderlandsHexMultitool.ViewModels
 
         private void GetCustomPatchValues()
         {
-            // The item is inserted at the front on every run. Offset 60 matches the Find offset,
-            // and 1 and 25 are the values for off and on.
+            // The item replaces the earlier run's, inserted at the front. Offset 60 matches the
+            // Find offset, and 1 and 25 are the values for off and on.
+            CustomPatchHelper.PatchItems.RemoveAll(x => x.Game == "TPS" && x.PatchName == "Disable BL3 Ads");
             CustomPatchHelper.PatchItems.Insert(0, new CustomPatchItem()
             {
                 Address = PatternScanHelper.Find(GeneralScanPatterns.BL3Ads, 60, false),
