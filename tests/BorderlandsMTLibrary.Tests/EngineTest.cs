@@ -44,7 +44,6 @@ namespace BorderlandsMTLibrary.Tests
         {
             FileStreamHelper.Bl2Path = null;
             FileStreamHelper.BlTpsPath = null;
-            FileStreamHelper.GetMemoryStream()?.Dispose();
             Environment.SetEnvironmentVariable("HOME", _oldHome);
             Directory.Delete(Home, true);
         }
