@@ -21,6 +21,7 @@ namespace BorderlandsHexMultitool.Converter
                     }
                     else
                     {
+                        (elem as IntegerUpDown).Maximum = 92;
                         return "Level (Max: 92)";
                     }
                 }

@@ -21,7 +21,7 @@ namespace BorderlandsHexMultitool.Models
               "Tab", "ScrollLock", "Pause", "one", "two", "three", "four", "five", "six", "seven", "eight", "nine", "zero", "Underscore", "Equals",
               "Backslash", "LeftBracket", "RightBracket","Enter", "CapsLock", "Semicolon", "Quote", "LeftShift", "Comma", "Period", "RightShift", "LeftControl",
                "LeftAlt", "SpaceBar", "RightAlt", "RightControl", "Left", "Up", "Down", "Right", "Home", "End", "Insert",
-              "PageUp", "Delete", "PageDown", "NumLock", "Divide", "Multiply", "Subtract", "Add", "PageDown", "NumPadOne", "NumPadTwo", "NumPadThree", "NumPadFour", "NumPadFive",
+              "PageUp", "Delete", "PageDown", "NumLock", "Divide", "Multiply", "Subtract", "Add", "NumPadOne", "NumPadTwo", "NumPadThree", "NumPadFour", "NumPadFive",
               "NumPadSix", "NumPadSeven", "NumPadEight", "NumPadNine","NumPadZero","Decimal"};
 
             foreach (var key in allKeys)

@@ -527,6 +527,7 @@ namespace BorderlandsHexMultitool.ViewModels
         private Task Bl2ViewModel_Deactivated(object sender, DeactivationEventArgs e)
         {
             bw.Dispose();
+            if (e.WasClosed) FileStreamHelper.OnSelectedGameChanged -= FileStreamHelper_OnSelectedGameChanged;
             return Task.CompletedTask;
         }
 
@@ -548,6 +549,11 @@ namespace BorderlandsHexMultitool.ViewModels
         {
             ld.Close();
             Application.Current.MainWindow.IsEnabled = true;
+            if (e.Error != null)
+            {
+                MessageBox.Show(e.Error.GetBaseException().Message, "Error!", MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
             if (StartupConsolePatch) return;
             if (MessageBox.Show("Would you like to apply the Console-Patch now?", "Console Patch is not applied!",
                     MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
@@ -567,7 +573,7 @@ namespace BorderlandsHexMultitool.ViewModels
                 MiscPatches.SetConsoleKey("F6");
                 StartupConsoleKey = "F6";
                 MiscPatches.BLConsoleKey = "F6";
-                SelectedKey.ConsoleKey = "F6";
+                SelectedKey = ConKey.First(x => x.ConsoleKey == "F6");
                 MessageBox.Show(
                     "Applied Console-Patch and set the ConsoleKey to \"F6\"!\n" +
                     "If you do not want to apply any other patches, you can now close this application!",
@@ -658,9 +664,9 @@ namespace BorderlandsHexMultitool.ViewModels
                 {
                     if (CbFastModeDisableMovies)
                     {
-                        // A line that is exactly "StartupMovies=" has nothing after the prefix,
-                        // and Substring throws ArgumentOutOfRangeException.
-                        if (line.Substring("StartupMovies=".Length, 1) != ";")
+                        // A line that is exactly "StartupMovies=" has nothing after the prefix
+                        // and becomes "StartupMovies=;".
+                        if (!line.Substring("StartupMovies=".Length).StartsWith(";"))
                         {
                             // Adds one leading ';' after "StartupMovies=": "StartupMovies=2K_logo"
                             // becomes "StartupMovies=;2K_logo". The else branch removes exactly
@@ -670,7 +676,7 @@ namespace BorderlandsHexMultitool.ViewModels
                     }
                     else
                     {
-                        if (line.Substring("StartupMovies=".Length, 1) == ";")
+                        if (line.Substring("StartupMovies=".Length).StartsWith(";"))
                         {
                             withReplacements[lineCounter] = "StartupMovies=" + line.Substring("StartupMovies=".Length + 1);
                         }

@@ -412,9 +412,16 @@ namespace BorderlandsHexMultitool.ViewModels
             // The handler is attached before SelectedGame is set, so a change raised by this
             // assignment already clears the address cache.
             FileStreamHelper.SelectedGame = Games.GamesEnum.BlTps;
+            Deactivated += BlTpsViewModel_Deactivated;
             bw.DoWork += Bw_DoWork;
             bw.RunWorkerCompleted += Bw_RunWorkerCompleted;
             bw.RunWorkerAsync();
+        }
+
+        private Task BlTpsViewModel_Deactivated(object sender, DeactivationEventArgs e)
+        {
+            if (e.WasClosed) FileStreamHelper.OnSelectedGameChanged -= FileStreamHelper_OnSelectedGameChanged;
+            return Task.CompletedTask;
         }
 
         private void FileStreamHelper_OnSelectedGameChanged(object source, GameInfoChangedEventArgs e)
@@ -428,6 +435,11 @@ namespace BorderlandsHexMultitool.ViewModels
         {
             ld.Close();
             Application.Current.MainWindow.IsEnabled = true;
+            if (e.Error != null)
+            {
+                MessageBox.Show(e.Error.GetBaseException().Message, "Error!", MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
 
             // Only offered when the console patch was not found during loading. Choosing No
             // records both values as unpatched.
@@ -455,7 +467,7 @@ namespace BorderlandsHexMultitool.ViewModels
                             MiscPatches.SetConsoleKey("F6");
                             StartupConsoleKey = "F6";
                             MiscPatches.BLConsoleKey = "F6";
-                            SelectedKey.ConsoleKey = "F6";
+                            SelectedKey = ConKey.First(x => x.ConsoleKey == "F6");
 
                             MessageBox.Show("Applied Console-Patch and set the ConsoleKey to \"F6\"!\n" +
                                             "If you do not want to apply any other patches, you can now close this application!",
@@ -537,14 +549,14 @@ namespace BorderlandsHexMultitool.ViewModels
             SetPatch = new SetPatch();
             SayPatch = new SayPatch();
 
-            GetPatchStatus(progress);
+            GetPatchStatus(progress).Wait();
 
             // Backups are kept per game version. GetBackups replaces this instance with whatever
             // is stored for TPS.
             patchBackups = new PatchBackups(FileStreamHelper.BLTPSVersion.ToString());
             patchBackups = patchBackups.GetBackups(Games.GamesEnum.BlTps);
-            // The handler removes itself after each run, and UndoAll adds it back before running
-            // the worker again. Without the removal, every UndoAll would attach one more copy and
+            // The handler removes itself after each run whose reads all succeed, and UndoAll adds
+            // it back before running the worker again. Without the removal, every UndoAll would attach one more copy and
             // all reads would run several times.
             bw.DoWork -= Bw_DoWork;
         }
@@ -591,15 +603,15 @@ namespace BorderlandsHexMultitool.ViewModels
                     {
                         // A leading ";" after "StartupMovies=" marks the entry as disabled, e.g.
                         // "StartupMovies=2K_logo" becomes "StartupMovies=;2K_logo". A line that is
-                        // exactly "StartupMovies=" makes Substring throw.
-                        if (line.Substring("StartupMovies=".Length, 1) != ";")
+                        // exactly "StartupMovies=" becomes "StartupMovies=;".
+                        if (!line.Substring("StartupMovies=".Length).StartsWith(";"))
                         {
                             text[lineCounter] = "StartupMovies=;" + line.Substring("StartupMovies=".Length);
                         }
                     }
                     else
                     {
-                        if (line.Substring("StartupMovies=".Length, 1) == ";")
+                        if (line.Substring("StartupMovies=".Length).StartsWith(";"))
                         {
                             // Re-enabling removes exactly one leading ";".
                             text[lineCounter] = "StartupMovies=" + line.Substring("StartupMovies=".Length + 1);

@@ -53,7 +53,7 @@ namespace BorderlandsHexMultitool.ViewModels
             get => _bl2Path;
             set
             {
-                if (Bootstrapper.CommandLineArguments.Count == 0)
+                if (!Bootstrapper.CommandLineArguments.Exists(arg => arg.StartsWith("-bl2=")))
                 {
                     Properties.Settings.Default.BL2Path = value;
                     FileStreamHelper.Bl2Path = value;
@@ -91,7 +91,7 @@ namespace BorderlandsHexMultitool.ViewModels
             get => _blTpsPath;
             set
             {
-                if (Bootstrapper.CommandLineArguments.Count == 0)
+                if (!Bootstrapper.CommandLineArguments.Exists(arg => arg.StartsWith("-tps=")))
                 {
                     Properties.Settings.Default.BLTPSPath = value;
                     FileStreamHelper.BlTpsPath = value;
@@ -130,7 +130,7 @@ namespace BorderlandsHexMultitool.ViewModels
             get => _bl3Path;
             set
             {
-                if (Bootstrapper.CommandLineArguments.Count == 0)
+                if (!Bootstrapper.CommandLineArguments.Exists(arg => arg.StartsWith("-bl3=")))
                 {
                     Properties.Settings.Default.BL3Path = value;
                     FileStreamHelper.Bl3Path = value;
