@@ -1,3 +1,4 @@
+using BorderlandsMTLibrary.Games;
 using BorderlandsMTLibrary.Helpers;
 
 namespace BorderlandsMTLibrary.Classes
@@ -57,7 +58,7 @@ namespace BorderlandsMTLibrary.Classes
                     {
                         _currencyAddress = PatternScanHelper.Find(Bl2ScanPatterns.CurrencyPattern, 8);
                     }
-                    else if ((int)FileStreamHelper.CurrentVersionTPS >= 2)
+                    else if (FileStreamHelper.CurrentVersionTPS >= TpsVersions.V1_0_7)
                     {
                         _currencyAddress = PatternScanHelper.Find(TpsScanPatterns.CurrencyPatternWildcardUHD, 0);
                     }

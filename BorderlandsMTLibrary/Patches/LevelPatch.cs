@@ -1,4 +1,5 @@
 using BorderlandsMTLibrary.Classes;
+using BorderlandsMTLibrary.Games;
 using BorderlandsMTLibrary.Helpers;
 
 namespace BorderlandsMTLibrary.Patches
@@ -22,7 +23,7 @@ namespace BorderlandsMTLibrary.Patches
         {
             if (FileStreamHelper.IsBl2Selected)
             {
-                if ((int)FileStreamHelper.CurrentVersionBL2 < 2)
+                if (FileStreamHelper.CurrentVersionBL2 < Bl2Versions.V1_5_0)
                 {
                     return new[]
                     {
@@ -46,7 +47,7 @@ namespace BorderlandsMTLibrary.Patches
                 };
             }
 
-            bool newLayout = (int)FileStreamHelper.CurrentVersionTPS >= 2;
+            bool newLayout = FileStreamHelper.CurrentVersionTPS >= TpsVersions.V1_0_7;
             return new[]
             {
                 newLayout

@@ -1,3 +1,4 @@
+using BorderlandsMTLibrary.Games;
 using System.Windows;
 using System.Windows.Data;
 using Xceed.Wpf.Toolkit;
@@ -14,7 +15,7 @@ namespace BorderlandsHexMultitool.Converter
             {
                 if (((string)parameter) == "MaxLevel")
                 {
-                    if ((int)BorderlandsMTLibrary.FileStreamHelper.CurrentVersionBL2 >= 4)
+                    if (BorderlandsMTLibrary.FileStreamHelper.CurrentVersionBL2 >= Bl2Versions.V1_8_4)
                     {
                         (elem as IntegerUpDown).Maximum = 90;
                         return "Level (Max: 90)";

@@ -1,4 +1,5 @@
 using BorderlandsMTLibrary;
+using BorderlandsMTLibrary.Games;
 using System;
 using System.Globalization;
 using System.Windows.Controls;
@@ -13,7 +14,7 @@ namespace BorderlandsHexMultitool.Converter
             {
                 if (((string)parameter) == "MaxLevel")
                 {
-                    if ((int)FileStreamHelper.CurrentVersionBL2 >= 4)
+                    if (FileStreamHelper.CurrentVersionBL2 >= Bl2Versions.V1_8_4)
                     {
                         return "Level (Max: 90)";
                     }

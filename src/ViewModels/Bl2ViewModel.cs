@@ -1,5 +1,6 @@
 using BorderlandsMTLibrary;
 using BorderlandsMTLibrary.Classes;
+using BorderlandsMTLibrary.Games;
 using BorderlandsMTLibrary.Helpers;
 using BorderlandsMTLibrary.Patches;
 using BorderlandsHexMultitool.Models;
@@ -189,7 +190,7 @@ namespace BorderlandsHexMultitool.ViewModels
         {
             get => _uiMaxLevel;
             // The incoming value is only compared for the early return. The stored cap comes from
-            // the unlock flag and the game version: 255 when unlocked, otherwise 90 from version 4
+            // the unlock flag and the game version: 255 when unlocked, otherwise 90 from V1_8_4
             // on and 92 below it.
             set
             {
@@ -204,7 +205,7 @@ namespace BorderlandsHexMultitool.ViewModels
                 }
                 else
                 {
-                    if ((int) FileStreamHelper.CurrentVersionBL2 >= 4)
+                    if (FileStreamHelper.CurrentVersionBL2 >= Bl2Versions.V1_8_4)
                     {
                         _uiMaxLevel = 90;
                     }
@@ -792,9 +793,9 @@ namespace BorderlandsHexMultitool.ViewModels
                 LevelPatch.GetLevelInfo();
                 MaxLevel = PlayerLevel.MaxLevel;
                 StartupMaxLevel = MaxLevel;
-                // This counts as unlocked above 92 on any version, or above 90 from version 4 on,
+                // This counts as unlocked above 92 on any version, or above 90 from V1_8_4 on,
                 // where the locked cap is 90.
-                if (MaxLevel > 92 || ((int)FileStreamHelper.CurrentVersionBL2 >= 4 && MaxLevel > 90))
+                if (MaxLevel > 92 || (FileStreamHelper.CurrentVersionBL2 >= Bl2Versions.V1_8_4 && MaxLevel > 90))
                 {
                     // The same order applies as for the backpack: UIMaxLevel only takes 255 once
                     // IsMaxLvLUnlocked is true. When the saved setting is already true, that value
@@ -929,9 +930,9 @@ namespace BorderlandsHexMultitool.ViewModels
             try
             {
                 ArrayLimitPatch.ArrayLimitAddress = PatternScanHelper.Find(GeneralScanPatterns.ArrayLimitPattern, -1, false);
-                // Versions below 2 match the exact message pattern. Later versions use the
+                // Versions below V1_5_0 match the exact message pattern. Later versions use the
                 // wildcard pattern with offset 7, the same pair that CreateBackup records.
-                if ((int)FileStreamHelper.CurrentVersionBL2 < 2)
+                if (FileStreamHelper.CurrentVersionBL2 < Bl2Versions.V1_5_0)
                 {
                     ArrayLimitPatch.ArrayLimitMessageAddress =
                         PatternScanHelper.Find(BorderlandsMTLibrary.Bl2ScanPatterns.Bl2ScanPatterns.ArrayLimitConsoleMessagePattern, -1,
@@ -1031,7 +1032,7 @@ namespace BorderlandsHexMultitool.ViewModels
                     ?.Where(x => x.Name == "ItemSanityCheck").FirstOrDefault());
                 // These are the fixed values written back as the currency limits.
                 CurrencyPatch.SetBl2Currencies(Bl2Currencies.LastAddress, 99999999, 500, 999, 999);
-                if ((int) FileStreamHelper.CurrentVersionBL2 < 2)
+                if (FileStreamHelper.CurrentVersionBL2 < Bl2Versions.V1_5_0)
                 {
                     PlayerLevel.RemoveLevelPatch(
                         PatternScanHelper.Find(
@@ -1234,10 +1235,10 @@ namespace BorderlandsHexMultitool.ViewModels
 
                 if (StartupMaxLevel != MaxLevel)
                 {
-                    // The offsets must match the ones used in UndoAll. Below version 2 they are
-                    // -1, 11 and 11 on the exact patterns; from version 2 on they are 14 (or 21
+                    // The offsets must match the ones used in UndoAll. Below V1_5_0 they are
+                    // -1, 11 and 11 on the exact patterns; from V1_5_0 on they are 14 (or 21
                     // for DLC), 13 and 7 on the wildcard patterns.
-                    if ((int) FileStreamHelper.CurrentVersionBL2 < 2)
+                    if (FileStreamHelper.CurrentVersionBL2 < Bl2Versions.V1_5_0)
                     {
                         PlayerLevel.ApplyLevelPatch(
                             PatternScanHelper.Find(

@@ -1051,7 +1051,7 @@ namespace BorderlandsHexMultitool.ViewModels
                 MiscPatches.RestoreSetCommand(PatternScanHelper.addressCollection.SetAddress);
 
                 //MaxLevel
-                if ((int)FileStreamHelper.CurrentVersionTPS >= 2)
+                if (FileStreamHelper.CurrentVersionTPS >= Games.TpsVersions.V1_0_7)
                 {
                     MiscPatches.RestoreSayCommand(PatternScanHelper.addressCollection.SayAddress);
 
@@ -1238,7 +1238,7 @@ namespace BorderlandsHexMultitool.ViewModels
                 if (StartupMaxLevel != MaxLevel)
                 {
                     //MaxLevel
-                    if ((int)FileStreamHelper.CurrentVersionTPS >= 2)
+                    if (FileStreamHelper.CurrentVersionTPS >= Games.TpsVersions.V1_0_7)
                     {
                         PlayerLevel.ApplyLevelPatch(
                         PatternScanHelper.Find(TpsScanPatterns.LevelCheck1PatternWildcard, 14),
@@ -1258,7 +1258,7 @@ namespace BorderlandsHexMultitool.ViewModels
                 //Check Currencys
                 if (StartupCash != MaxCash || StartupMoonstone != MaxMoonstone)
                 {
-                    if ((int)FileStreamHelper.CurrentVersionTPS >= 2)
+                    if (FileStreamHelper.CurrentVersionTPS >= Games.TpsVersions.V1_0_7)
                     {
                         CurrencyPatch.SetBlTpsCurrencies(PatternScanHelper.Find(TpsScanPatterns.CurrencyPatternWildcardUHD, 0), MaxCash, MaxMoonstone);
                     }

@@ -27,7 +27,7 @@ namespace BorderlandsMTLibrary.Tests
             {
                 ArrayLimitPatch.ArrayLimitMessageAddress = PatternScanHelper.Find(TpsScanPatterns.ArrayLimitConsoleMessagePattern, -1);
             }
-            else if ((int)FileStreamHelper.CurrentVersionBL2 < 2)
+            else if (FileStreamHelper.CurrentVersionBL2 < Bl2Versions.V1_5_0)
             {
                 ArrayLimitPatch.ArrayLimitMessageAddress = PatternScanHelper.Find(Bl2ScanPatterns.ArrayLimitConsoleMessagePattern, -1, false);
             }

@@ -45,7 +45,7 @@ namespace BorderlandsMTLibrary.Tests
             var currencies = new Currencies();
             Assert.Equal(TestExecutable.TpsCurrencies[1], currencies.GetCurrency(Currencies.Targets.Moonstone));
 
-            int address = (int)FileStreamHelper.CurrentVersionTPS >= 2
+            int address = FileStreamHelper.CurrentVersionTPS >= TpsVersions.V1_0_7
                 ? PatternScanHelper.Find(TpsScanPatterns.CurrencyPatternWildcardUHD, 0)
                 : PatternScanHelper.Find(TpsScanPatterns.CurrencyPattern, -8);
             CurrencyPatch.SetBlTpsCurrencies(address, 1234, 56);
@@ -96,11 +96,11 @@ namespace BorderlandsMTLibrary.Tests
         {
             if (game == GamesEnum.BlTps)
             {
-                return (int)FileStreamHelper.CurrentVersionTPS >= 2
+                return FileStreamHelper.CurrentVersionTPS >= TpsVersions.V1_0_7
                     ? new[] { PatternScanHelper.Find(TpsScanPatterns.LevelCheck1PatternWildcard, 14), PatternScanHelper.Find(GeneralScanPatterns.LevelCheck2Pattern, 13), PatternScanHelper.Find(TpsScanPatterns.LevelCheckEnemyScalingPattern, 11) }
                     : new[] { PatternScanHelper.Find(TpsScanPatterns.LevelCheck1Pattern, -1), PatternScanHelper.Find(GeneralScanPatterns.LevelCheck2Pattern, 11), PatternScanHelper.Find(TpsScanPatterns.LevelCheckEnemyScalingPattern, 11) };
             }
-            if ((int)FileStreamHelper.CurrentVersionBL2 < 2)
+            if (FileStreamHelper.CurrentVersionBL2 < Bl2Versions.V1_5_0)
             {
                 return new[] { PatternScanHelper.Find(Bl2ScanPatterns.LevelCheck1Pattern, -1, false), PatternScanHelper.Find(GeneralScanPatterns.LevelCheck2Pattern, 11, false), PatternScanHelper.Find(Bl2ScanPatterns.LevelCheckEnemyScalingPattern, 11, false) };
             }
