@@ -52,7 +52,7 @@ namespace BorderlandsHexMultitool.Services
                             using (var memStream = new MemoryStream(Convert.FromBase64String(dataResult)))
                             {
                                 memStream.Position = 0;
-                                return (T)Serializer.Deserialize<T>(memStream);
+                                return Serializer.Deserialize<T>(memStream);
                             }
                         }
                     }

@@ -849,10 +849,10 @@ namespace BorderlandsHexMultitool.ViewModels
                 // goes through the dispatcher. A failed read hides only that section and loading
                 // continues.
                 BlTpsView view = GetView() as BlTpsView;
-                Application.Current.Dispatcher.Invoke((Action)(() =>
+                Application.Current.Dispatcher.Invoke(() =>
                 {
                     view.MaxLevelExpander.Visibility = Visibility.Hidden;
-                }));
+                });
             }
         }
         public void GetCurrencies()
@@ -867,10 +867,10 @@ namespace BorderlandsHexMultitool.ViewModels
             catch (Exception)
             {
                 BlTpsView view = GetView() as BlTpsView;
-                Application.Current.Dispatcher.Invoke((Action)(() =>
+                Application.Current.Dispatcher.Invoke(() =>
                 {
                     view.CurrencyExpander.Visibility = Visibility.Hidden;
-                }));
+                });
             }
         }
 
@@ -895,10 +895,10 @@ namespace BorderlandsHexMultitool.ViewModels
             catch (Exception)
             {
                 BlTpsView view = GetView() as BlTpsView;
-                Application.Current.Dispatcher.Invoke((Action)(() =>
+                Application.Current.Dispatcher.Invoke(() =>
                 {
                     view.BackpackExpander.Visibility = Visibility.Hidden;
-                }));
+                });
             }
         }
         public void GetVault()
@@ -914,10 +914,10 @@ namespace BorderlandsHexMultitool.ViewModels
             catch (Exception)
             {
                 BlTpsView view = GetView() as BlTpsView;
-                Application.Current.Dispatcher.Invoke((Action)(() =>
+                Application.Current.Dispatcher.Invoke(() =>
                 {
                     view.VaultExpander.Visibility = Visibility.Hidden;
-                }));
+                });
             }
         }
         public void GetConsoleStatus()
@@ -946,10 +946,10 @@ namespace BorderlandsHexMultitool.ViewModels
             catch (Exception)
             {
                 BlTpsView view = GetView() as BlTpsView;
-                Application.Current.Dispatcher.Invoke((Action)(() =>
+                Application.Current.Dispatcher.Invoke(() =>
                 {
                     view.ConsoleAndSetExpander.Visibility = Visibility.Hidden;
-                }));
+                });
             }
         }
         public void GetArrayLimitStatus()
@@ -969,10 +969,10 @@ namespace BorderlandsHexMultitool.ViewModels
             catch (Exception)
             {
                 BlTpsView view = GetView() as BlTpsView;
-                Application.Current.Dispatcher.Invoke((Action)(() =>
+                Application.Current.Dispatcher.Invoke(() =>
                 {
                     view.ArrayLimitExpander.Visibility = Visibility.Hidden;
-                }));
+                });
             }
         }
         public void GetWeaponSanityStatus()
@@ -985,10 +985,10 @@ namespace BorderlandsHexMultitool.ViewModels
             catch (Exception)
             {
                 BlTpsView view = GetView() as BlTpsView;
-                Application.Current.Dispatcher.Invoke((Action)(() =>
+                Application.Current.Dispatcher.Invoke(() =>
                 {
                     view.CbWeaponSanityStatus.Visibility = Visibility.Hidden;
-                }));
+                });
             }
         }
         public void GetItemSanityStatus()
@@ -1001,10 +1001,10 @@ namespace BorderlandsHexMultitool.ViewModels
             catch (Exception)
             {
                 BlTpsView view = GetView() as BlTpsView;
-                Application.Current.Dispatcher.Invoke((Action)(() =>
+                Application.Current.Dispatcher.Invoke(() =>
                 {
                     view.CbItemSanityStatus.Visibility = Visibility.Hidden;
-                }));
+                });
             }
         }
         public void GetConsoleKey()
