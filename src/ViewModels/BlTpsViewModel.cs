@@ -1133,7 +1133,7 @@ namespace BorderlandsHexMultitool.ViewModels
                     }
                 }
                 //Check if console Status changed
-                if (StartupConsolePatch != CbConsoleStatus && StartupConsolePatch != CbConsoleStatus)
+                if (StartupConsolePatch != CbConsoleStatus)
                 {
                     //If box is checked, write console code
                     if (CbConsoleStatus == true)
@@ -1285,8 +1285,6 @@ namespace BorderlandsHexMultitool.ViewModels
                     NotifyOfPropertyChange(() => CanApplyPatches);
                     MessageBox.Show("No changes were detected. No patches applied!", "No Patches applied!", MessageBoxButton.OK, MessageBoxImage.Information);
                 }
-
-                appliedPatches = 0;
             }
             else
             {
