@@ -636,9 +636,9 @@ namespace BorderlandsHexMultitool.ViewModels
 
         private void CheckStartupMovies()
         {
-            var str =
+            var myDocuments =
                 Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-            var path = Path.Combine(str,"My Games", "Borderlands 2", "WillowGame", "Config", "WillowEngine.ini");
+            var path = Path.Combine(myDocuments, "My Games", "Borderlands 2", "WillowGame", "Config", "WillowEngine.ini");
             string[] lines = File.ReadAllLines(path);
             foreach (var line in lines)
                 if (line.StartsWith("StartupMovies=", StringComparison.OrdinalIgnoreCase))
@@ -651,9 +651,9 @@ namespace BorderlandsHexMultitool.ViewModels
 
         private void ToggleStartupMovies()
         {
-            var str =
+            var myDocuments =
                 Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-            var path = Path.Combine(str, "My Games", "Borderlands 2", "WillowGame", "Config", "WillowEngine.ini");
+            var path = Path.Combine(myDocuments, "My Games", "Borderlands 2", "WillowGame", "Config", "WillowEngine.ini");
             var lines = File.ReadAllLines(path);
             // A second copy is edited while the first is iterated. The indexes stay aligned
             // because lineCounter advances on every line.
@@ -706,37 +706,37 @@ namespace BorderlandsHexMultitool.ViewModels
 
         public void FilterOnline()
         {
-            var x = Directory
+            var filePaths = Directory
                 .EnumerateFiles(FileStreamHelper.Bl2Path.Replace(@"Win32\Borderlands2.exe", "")).ToList();
-            List<string> y = new List<string>();
-            foreach (var b in x)
+            List<string> fileNames = new List<string>();
+            foreach (var filePath in filePaths)
             {
-                y.Add(b.Substring(b.LastIndexOf('\\') + 1));
+                fileNames.Add(filePath.Substring(filePath.LastIndexOf('\\') + 1));
             }
 
-            OnlinePatchCollection = y.Where(file => file.Contains(TbAutoexecOnline)).ToList();
+            OnlinePatchCollection = fileNames.Where(file => file.Contains(TbAutoexecOnline)).ToList();
         }
         public void FilterOffline()
         {
-            var x = Directory
+            var filePaths = Directory
                 .EnumerateFiles(FileStreamHelper.Bl2Path.Replace(@"Win32\Borderlands2.exe", "")).ToList();
-            List<string> y = new List<string>();
-            foreach (var b in x)
+            List<string> fileNames = new List<string>();
+            foreach (var filePath in filePaths)
             {
-                y.Add(b.Substring(b.LastIndexOf('\\') + 1));
+                fileNames.Add(filePath.Substring(filePath.LastIndexOf('\\') + 1));
             }
 
-            OfflinePatchCollection = y.Where(file => file.Contains(TbAutoexecOffline)).ToList();
+            OfflinePatchCollection = fileNames.Where(file => file.Contains(TbAutoexecOffline)).ToList();
         }
 
         private void ReadAutoexecConfig()
         {
-            var y = FileStreamHelper.Bl2Path.Replace(@"Win32\Borderlands2.exe", "") + "autoexec.txt";
-            var x = Directory
+            var autoexecPath = FileStreamHelper.Bl2Path.Replace(@"Win32\Borderlands2.exe", "") + "autoexec.txt";
+            var filePaths = Directory
                 .EnumerateFiles(FileStreamHelper.Bl2Path.Replace(@"Win32\Borderlands2.exe", "")).ToList();
-            if (File.Exists(y))
+            if (File.Exists(autoexecPath))
             {
-                var lines = File.ReadAllLines(y);
+                var lines = File.ReadAllLines(autoexecPath);
                 foreach (var line in lines)
                 {
                     // Prefixes are matched without regard to case, and the value is everything

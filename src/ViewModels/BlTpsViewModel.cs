@@ -562,9 +562,9 @@ namespace BorderlandsHexMultitool.ViewModels
         }
         private void CheckStartupMovies()
         {
-            var _myGames = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
+            var myDocuments = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
 
-            string[] text = File.ReadAllLines(Path.Combine(_myGames, "My Games", "Borderlands The Pre-Sequel", "WillowGame", "Config", "WillowEngine.ini"));
+            string[] text = File.ReadAllLines(Path.Combine(myDocuments, "My Games", "Borderlands The Pre-Sequel", "WillowGame", "Config", "WillowEngine.ini"));
 
             foreach (string line in text)
             {
@@ -587,8 +587,8 @@ namespace BorderlandsHexMultitool.ViewModels
         /// </summary>
         private void ToggleStartupMovies()
         {
-            var _myGames = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
-            var path = Path.Combine(_myGames, "My Games", "Borderlands The Pre-Sequel", "WillowGame", "Config", "WillowEngine.ini");
+            var myDocuments = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
+            var path = Path.Combine(myDocuments, "My Games", "Borderlands The Pre-Sequel", "WillowGame", "Config", "WillowEngine.ini");
 
             // One copy is iterated and the other edited, so lineCounter indexes both identically.
             var lines = File.ReadAllLines(path);

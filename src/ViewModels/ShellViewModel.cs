@@ -267,7 +267,7 @@ namespace BorderlandsHexMultitool.ViewModels
 
         }
 
-        public void BlTpsView(string bl2tpsPath)
+        public void BlTpsView(string blTpsPath)
         {
             // Show TPS editor view
             try
